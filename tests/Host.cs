@@ -19,6 +19,7 @@ namespace Tests
             Program.NewDrawing();
             Program.Load(typeof(Zalterio.CAD.Samples.Commands).Assembly.Location);
             Program.Load(typeof(RunCommands2015csharp.MyCommands).Assembly.Location);
+            Program.Load(typeof(Zalterio.CAD.Samples.Styles.DimStyleSample).Assembly.Location);
         });
 
         public static Database NewDrawing() => Program.NewDrawing().Database;
@@ -49,13 +50,13 @@ namespace Tests
                 Program.Execute(command);
         }, input);
 
-        public static List<T> ModelSpace<T>(Database db)
+        public static T Open<T>(Database db, ObjectId id) where T : DBObject
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var space = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead);
-                return space.Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().ToList();
-            }
+                return (T)tr.GetObject(id, OpenMode.ForRead);
         }
+
+        public static List<T> ModelSpace<T>(Database db) =>
+            Open<BlockTableRecord>(db, SymbolUtilityServices.GetBlockModelSpaceId(db)).Select(id => Open<DBObject>(db, id)).OfType<T>().ToList();
     }
 }

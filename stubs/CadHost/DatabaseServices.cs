@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.Geometry;
 
@@ -36,18 +37,62 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly Dictionary<string, object> Variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             ["TILEMODE"] = 1,
+            ["PDMODE"] = 0,
+            ["PDSIZE"] = 0.0,
+            ["DIMBLK"] = "",
+            ["DIMBLK1"] = "",
+            ["DIMBLK2"] = "",
         };
+
+        DimStyleTableRecord dimstyleData;
 
         public Database()
         {
             TransactionManager = new TransactionManager(this);
-            BlockTableId = Add(new BlockTable(), null);
-            ((BlockTable)GetObject(BlockTableId)).Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+            var blocks = new BlockTable();
+            BlockTableId = Add(blocks, null);
+            TextStyleTableId = Add(new TextStyleTable(), null);
+            DimStyleTableId = Add(new DimStyleTable(), null);
+            RegAppTableId = Add(new RegAppTable(), null);
+            var linetypes = new LinetypeTable();
+            Add(linetypes, null);
+            var namedObjects = new DBDictionary();
+            Add(namedObjects, null);
+            MLeaderStyleDictionaryId = namedObjects.SetAt("ACAD_MLEADERSTYLE", new DBDictionary());
+            MLStyleDictionaryId = namedObjects.SetAt("ACAD_MLINESTYLE", new DBDictionary());
+            blocks.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+            ByBlockLinetype = linetypes.Add(new LinetypeTableRecord { Name = "ByBlock" });
+            Celtype = linetypes.Add(new LinetypeTableRecord { Name = "ByLayer" });
         }
 
         public TransactionManager TransactionManager { get; }
         public ObjectId BlockTableId { get; }
+        public ObjectId TextStyleTableId { get; }
+        public ObjectId DimStyleTableId { get; }
+        public ObjectId RegAppTableId { get; }
+        public ObjectId MLeaderStyleDictionaryId { get; }
+        public ObjectId MLStyleDictionaryId { get; }
+        public ObjectId ByBlockLinetype { get; }
+        public ObjectId Celtype { get; }
+        public ObjectId Dimstyle { get; set; }
         public bool TileMode => Convert.ToInt32(Variables["TILEMODE"]) != 0;
+
+        public int Pdmode
+        {
+            get => Convert.ToInt32(Variables["PDMODE"]);
+            set => Variables["PDMODE"] = value;
+        }
+
+        public double Pdsize
+        {
+            get => Convert.ToDouble(Variables["PDSIZE"]);
+            set => Variables["PDSIZE"] = value;
+        }
+
+        /// <summary>Copies a dimension style's values into the drawing's dimension variables.</summary>
+        public void SetDimstyleData(DimStyleTableRecord style) => dimstyleData = (DimStyleTableRecord)style.Clone();
+
+        public DimStyleTableRecord GetDimstyleData() => dimstyleData;
 
         internal IEnumerable<DBObject> Objects => objects.Values;
 
@@ -80,6 +125,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             GetSystemVariable(name);
             Variables[name] = value;
+            // An arrow name makes the arrow's block when the drawing does not have it yet.
+            var blocks = (BlockTable)GetObject(BlockTableId);
+            if (name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase) && value is string arrow && arrow.Length > 0 && !blocks.Has(arrow))
+                blocks.Add(new BlockTableRecord { Name = arrow });
         }
     }
 
@@ -147,33 +196,93 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public abstract class DBObject
     {
+        List<TypedValue> xdata = new List<TypedValue>();
+
         public ObjectId ObjectId { get; internal set; }
         public Database Database { get; internal set; }
         internal DBObject Owner { get; set; }
 
+        /// <summary>
+        /// The extended data, a group for each application, each group starting with its 1001 name. Setting it
+        /// replaces the groups of the applications it names and keeps the others.
+        /// </summary>
+        public ResultBuffer XData
+        {
+            get => xdata.Count == 0 ? null : new ResultBuffer(xdata.ToArray());
+            set
+            {
+                List<List<TypedValue>> groups = Groups(xdata);
+                foreach (List<TypedValue> group in Groups(value))
+                {
+                    groups.RemoveAll(g => Equals(g[0].Value, group[0].Value));
+                    groups.Add(group);
+                }
+                xdata = groups.SelectMany(g => g).ToList();
+            }
+        }
+
+        static List<List<TypedValue>> Groups(IEnumerable<TypedValue> values)
+        {
+            var groups = new List<List<TypedValue>>();
+            foreach (TypedValue value in values)
+            {
+                if (value.TypeCode == 1001 || groups.Count == 0)
+                    groups.Add(new List<TypedValue>());
+                groups[groups.Count - 1].Add(value);
+            }
+            return groups;
+        }
+
+        public void UpgradeOpen() { }
+
+        /// <summary>A copy that is in no database.</summary>
+        public virtual object Clone()
+        {
+            var copy = (DBObject)MemberwiseClone();
+            copy.ObjectId = ObjectId.Null;
+            copy.Database = null;
+            copy.Owner = null;
+            return copy;
+        }
+
         internal virtual void RemoveEntry(ObjectId id) { }
     }
 
-    /// <summary>Names are looked up without regard to case.</summary>
-    public abstract class SymbolTable : DBObject, IEnumerable<ObjectId>
+    /// <summary>The ids of a table or dictionary by name, looked up without regard to case.</summary>
+    sealed class Entries : Dictionary<string, ObjectId>
     {
-        readonly Dictionary<string, ObjectId> records = new Dictionary<string, ObjectId>(StringComparer.OrdinalIgnoreCase);
+        readonly DBObject holder;
 
-        public bool Has(string name) => records.ContainsKey(name);
+        public Entries(DBObject holder) : base(StringComparer.OrdinalIgnoreCase) => this.holder = holder;
 
-        public ObjectId this[string name] =>
-            records.TryGetValue(name, out ObjectId id) ? id : throw new ArgumentException($"\"{name}\" is not in the {GetType().Name}.");
+        public ObjectId Get(string name) =>
+            TryGetValue(name, out ObjectId id) ? id : throw new ArgumentException($"\"{name}\" is not in the {holder.GetType().Name}.");
 
-        public ObjectId Add(SymbolTableRecord record)
+        public ObjectId Add(string name, DBObject obj)
         {
-            if (Has(record.Name))
-                throw new ArgumentException($"\"{record.Name}\" is already in the {GetType().Name}.");
-            ObjectId id = Database.Add(record, this);
-            records.Add(record.Name, id);
+            ObjectId id = holder.Database.Add(obj, holder);
+            this[name] = id;
             return id;
         }
 
-        internal override void RemoveEntry(ObjectId id) => records.Remove(records.First(r => r.Value.Equals(id)).Key);
+        public void RemoveId(ObjectId id) => Remove(this.First(e => e.Value.Equals(id)).Key);
+    }
+
+    public abstract class SymbolTable : DBObject, IEnumerable<ObjectId>
+    {
+        readonly Entries records;
+
+        protected SymbolTable() => records = new Entries(this);
+
+        public bool Has(string name) => records.ContainsKey(name);
+
+        public ObjectId this[string name] => records.Get(name);
+
+        public ObjectId Add(SymbolTableRecord record) => Has(record.Name)
+            ? throw new ArgumentException($"\"{record.Name}\" is already in the {GetType().Name}.")
+            : records.Add(record.Name, record);
+
+        internal override void RemoveEntry(ObjectId id) => records.RemoveId(id);
 
         public IEnumerator<ObjectId> GetEnumerator() => records.Values.GetEnumerator();
 
@@ -206,6 +315,73 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
+
+    public struct DBDictionaryEntry
+    {
+        internal DBDictionaryEntry(string key, ObjectId value)
+        {
+            Key = key;
+            Value = value;
+        }
+
+        public string Key { get; }
+        public ObjectId Value { get; }
+    }
+
+    /// <summary>Objects by key, looked up without regard to case.</summary>
+    public sealed class DBDictionary : DBObject, IEnumerable<DBDictionaryEntry>
+    {
+        readonly Entries entries;
+
+        public DBDictionary() => entries = new Entries(this);
+
+        public bool Contains(string key) => entries.ContainsKey(key);
+
+        public ObjectId GetAt(string key) => entries.Get(key);
+
+        public ObjectId this[string key] => entries.Get(key);
+
+        public ObjectId SetAt(string key, DBObject value) => entries.Add(key, value);
+
+        internal override void RemoveEntry(ObjectId id) => entries.RemoveId(id);
+
+        public IEnumerator<DBDictionaryEntry> GetEnumerator() => entries.Select(e => new DBDictionaryEntry(e.Key, e.Value)).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public struct TypedValue
+    {
+        public TypedValue(int typeCode, object value)
+        {
+            TypeCode = (short)typeCode;
+            Value = value;
+        }
+
+        public short TypeCode { get; }
+        public object Value { get; }
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0},{1})", TypeCode, Value);
+    }
+
+    public sealed class ResultBuffer : IEnumerable<TypedValue>
+    {
+        readonly TypedValue[] values;
+
+        public ResultBuffer(params TypedValue[] values) => this.values = values;
+
+        public IEnumerator<TypedValue> GetEnumerator() => ((IEnumerable<TypedValue>)values).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public sealed class LinetypeTable : SymbolTable { }
+
+    public sealed class LinetypeTableRecord : SymbolTableRecord { }
+
+    public sealed class RegAppTable : SymbolTable { }
+
+    public sealed class RegAppTableRecord : SymbolTableRecord { }
 
     public sealed class ViewTableRecord : SymbolTableRecord
     {

@@ -88,12 +88,15 @@ namespace CadHost
         static void List()
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
+            Dictionary<ObjectId, string> keys = doc.Database.Objects.OfType<DBDictionary>().SelectMany(d => d).ToDictionary(e => e.Value, e => e.Key);
             foreach (DBObject obj in doc.Database.Objects)
             {
-                Console.Write($"\n{obj.GetType().Name} {obj.ObjectId} {Name(obj)}");
+                Console.Write($"\n{obj.GetType().Name} {obj.ObjectId} {obj.GetType().GetProperty("Name")?.GetValue(obj) ?? keys.GetValueOrDefault(obj.ObjectId)}");
                 foreach (PropertyInfo property in Properties(obj))
                 {
                     object value = property.GetValue(obj);
+                    if (value == null)
+                        continue;
                     Console.Write($"\n  {property.Name}: ");
                     if (value is IDictionary entries)
                         foreach (DictionaryEntry entry in entries)
@@ -109,8 +112,6 @@ namespace CadHost
             foreach (KeyValuePair<string, object> variable in doc.Database.Variables.OrderBy(v => v.Key))
                 Console.Write($"\n{variable.Key} = {Format(variable.Value)}");
         }
-
-        static string Name(DBObject obj) => obj.GetType().GetProperty("Name")?.GetValue(obj) as string;
 
         static IEnumerable<PropertyInfo> Properties(object obj) =>
             obj.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && !unlisted.Contains(p.Name));
