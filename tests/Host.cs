@@ -19,6 +19,7 @@ namespace Tests
             Program.NewDrawing();
             Program.Load(typeof(Zalterio.CAD.Samples.Commands).Assembly.Location);
             Program.Load(typeof(RunCommands2015csharp.MyCommands).Assembly.Location);
+            Program.Load(typeof(Zalterio.CAD.Samples.Styles.TableStyleSample).Assembly.Location);
             Program.Load(typeof(Zalterio.CAD.Samples.Styles.DimStyleSample).Assembly.Location);
         });
 

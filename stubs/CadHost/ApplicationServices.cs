@@ -25,6 +25,21 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public DocumentLock LockDocument() => new DocumentLock();
     }
 
+    /// <summary>The host application as the parts that call it through its COM side see it.</summary>
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
+        public static object AcadApplication { get; } = new Interop.AcadApplication();
+        public static Version Version { get; } = new Version(25, 0);
+
+        public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
+    }
+
+    public static class DocumentExtension
+    {
+        public static object GetAcadDocument(this Document document) => new Interop.AcadDocument();
+    }
+
     /// <summary>The host has one thread, so a lock has nothing to keep out.</summary>
     public sealed class DocumentLock : IDisposable
     {

@@ -37,6 +37,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly Dictionary<string, object> Variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             ["TILEMODE"] = 1,
+            ["LWDISPLAY"] = 0,
             ["PDMODE"] = 0,
             ["PDSIZE"] = 0.0,
             ["DIMBLK"] = "",
@@ -60,9 +61,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Add(namedObjects, null);
             MLeaderStyleDictionaryId = namedObjects.SetAt("ACAD_MLEADERSTYLE", new DBDictionary());
             MLStyleDictionaryId = namedObjects.SetAt("ACAD_MLINESTYLE", new DBDictionary());
+            TableStyleDictionaryId = namedObjects.SetAt("ACAD_TABLESTYLE", new DBDictionary());
             blocks.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
             ByBlockLinetype = linetypes.Add(new LinetypeTableRecord { Name = "ByBlock" });
             Celtype = linetypes.Add(new LinetypeTableRecord { Name = "ByLayer" });
+            ContinuousLinetype = linetypes.Add(new LinetypeTableRecord { Name = "Continuous" });
         }
 
         public TransactionManager TransactionManager { get; }
@@ -72,8 +75,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId RegAppTableId { get; }
         public ObjectId MLeaderStyleDictionaryId { get; }
         public ObjectId MLStyleDictionaryId { get; }
+        public ObjectId TableStyleDictionaryId { get; }
         public ObjectId ByBlockLinetype { get; }
         public ObjectId Celtype { get; }
+        public ObjectId ContinuousLinetype { get; }
         public ObjectId Dimstyle { get; set; }
         public bool TileMode => Convert.ToInt32(Variables["TILEMODE"]) != 0;
 
@@ -95,6 +100,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DimStyleTableRecord GetDimstyleData() => dimstyleData;
 
         internal IEnumerable<DBObject> Objects => objects.Values;
+
+        /// <summary>Adds an object that no table, dictionary or block holds.</summary>
+        public ObjectId AddDBObject(DBObject obj) => Add(obj, null);
 
         internal ObjectId Add(DBObject obj, DBObject owner)
         {

@@ -19,7 +19,7 @@ namespace CadHost
     {
         static readonly Dictionary<string, MethodInfo> commands = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
         static readonly List<IExtensionApplication> extensions = new List<IExtensionApplication>();
-        static readonly HashSet<string> unlisted = new HashSet<string> { "ObjectId", "Database", "Name" };
+        static readonly HashSet<string> unlisted = new HashSet<string> { "ObjectId", "Database", "Name", "AcadObject" };
 
         public static void Main(string[] args)
         {

@@ -9,10 +9,8 @@ using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
 using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using acDb = Autodesk.AutoCAD.DatabaseServices;
-using acGi = Autodesk.AutoCAD.GraphicsInterface;
 using acGe = Autodesk.AutoCAD.Geometry;
 using acEd = Autodesk.AutoCAD.EditorInput;
-using acPl = Autodesk.AutoCAD.PlottingServices;
 using acCo = Autodesk.AutoCAD.Colors;
 
 namespace Zalterio.CAD.Samples.Styles
