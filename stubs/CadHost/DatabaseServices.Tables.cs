@@ -96,10 +96,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         void Set(string cellStyle, string setting, object value) => CellStyles[cellStyle][setting] = value;
 
+        /// <summary>The built-in cell styles that the row-type flags name.</summary>
+        static IEnumerable<string> RowStyles(int rowTypes) => builtIn.Where(s => (rowTypes & (int)s.Flag) != 0).Select(s => s.CellStyle);
+
         void Set(int rowTypes, string setting, object value)
         {
-            foreach (var style in builtIn.Where(s => (rowTypes & (int)s.Flag) != 0))
-                Set(style.CellStyle, setting, value);
+            foreach (string cellStyle in RowStyles(rowTypes))
+                Set(cellStyle, setting, value);
         }
 
         /// <summary>Keeps a grid setting for each grid line that the flags name.</summary>
@@ -126,14 +129,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetGridLineWeight(LineWeight lineWeight, int gridLineTypes, int rowTypes)
         {
-            foreach (var style in builtIn.Where(s => (rowTypes & (int)s.Flag) != 0))
-                SetGrid(style.CellStyle, "GridLineWeight", gridLineTypes, lineWeight);
+            foreach (string cellStyle in RowStyles(rowTypes))
+                SetGrid(cellStyle, "GridLineWeight", gridLineTypes, lineWeight);
         }
 
         public void SetGridColor(Color color, int gridLineTypes, int rowTypes)
         {
-            foreach (var style in builtIn.Where(s => (rowTypes & (int)s.Flag) != 0))
-                SetGrid(style.CellStyle, "GridColor", gridLineTypes, color);
+            foreach (string cellStyle in RowStyles(rowTypes))
+                SetGrid(cellStyle, "GridColor", gridLineTypes, color);
         }
 
         public void CreateCellStyle(string cellStyle) => CellStyles.Add(cellStyle, new Dictionary<string, object>());

@@ -134,9 +134,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             GetSystemVariable(name);
             Variables[name] = value;
             // An arrow name makes the arrow's block when the drawing does not have it yet.
-            var blocks = (BlockTable)GetObject(BlockTableId);
-            if (name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase) && value is string arrow && arrow.Length > 0 && !blocks.Has(arrow))
-                blocks.Add(new BlockTableRecord { Name = arrow });
+            if (name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase) && value is string arrow && arrow.Length > 0)
+            {
+                var blocks = (BlockTable)GetObject(BlockTableId);
+                if (!blocks.Has(arrow))
+                    blocks.Add(new BlockTableRecord { Name = arrow });
+            }
         }
     }
 

@@ -10,7 +10,7 @@ namespace Autodesk.AutoCAD.Runtime
     }
 
     /// <summary>Marks a method the host registers as a command under its global name.</summary>
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Method)]
     public sealed class CommandMethodAttribute : Attribute
     {
         public CommandMethodAttribute(string globalName) : this(null, globalName, null, CommandFlags.Modal) { }
