@@ -243,28 +243,26 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public sealed class Table : Entity
     {
-        TableContent content = new TableContent(0, 0);
-
         public ObjectId TableStyle { get; set; }
         public Point3d Position { get; set; }
         public double Height { get; set; }
         public double Width { get; set; }
-        public Cell[,] Cells => content.Cells;
-        public Row[] Rows => content.Rows;
-        public Column[] Columns => content.Columns;
-        public List<CellRange> MergedRanges => content.MergedRanges;
+        public Cell[,] Cells => Content.Cells;
+        public Row[] Rows => Content.Rows;
+        public Column[] Columns => Content.Columns;
+        public List<CellRange> MergedRanges => Content.MergedRanges;
 
-        public void SetSize(int rows, int columns) => content = new TableContent(rows, columns);
+        internal TableContent Content { get; private set; } = new TableContent(0, 0);
 
-        public void MergeCells(CellRange range) => content.MergedRanges.Add(range);
+        public void SetSize(int rows, int columns) => Content = new TableContent(rows, columns);
+
+        public void MergeCells(CellRange range) => Content.MergedRanges.Add(range);
 
         /// <summary>Lays the table out from its rows and columns; the stand-in draws nothing, so there is nothing to lay out.</summary>
         public void GenerateLayout() { }
 
         /// <summary>Takes the template's size, cells, row heights, column widths and merges.</summary>
-        public void CopyFrom(TableTemplate template, TableCopyOptions options) => content = template.Content.Copy();
-
-        internal TableContent Content => content;
+        public void CopyFrom(TableTemplate template, TableCopyOptions options) => Content = template.Content.Copy();
     }
 
     public sealed class TableTemplate : DBObject
