@@ -52,6 +52,8 @@ namespace Tests
                 new[] { template.Cells[0, 0], template.Cells[1, 0], template.Cells[1, 2], template.Cells[1, 7] }.Select(c => c.Value));
             Assert.Equal(9, template.MergedRanges.Count);
             Assert.Contains("(1,3)-(1,4)", template.MergedRanges.Select(r => r.ToString()));
+            // The length heading spans both header rows; the area heading beside it stays one cell.
+            Assert.Contains("(1,5)-(2,5)", template.MergedRanges.Select(r => r.ToString()));
         }
 
         [Fact]

@@ -269,9 +269,8 @@ namespace Zalterio.CAD.Samples.Styles
                     acDb.CellRange rangeR = acDb.CellRange.Create(table, 1, 10, 2, 10);
 
                     acDb.CellRange rangeProfile = acDb.CellRange.Create(table, 1, 3, 1, 4);
-                    // Joins the area heading in cell (2,4) with cell (2,5) beneath the "Длина"
-                    // column.
-                    acDb.CellRange rangeArea = acDb.CellRange.Create(table, 2, 4, 2, 5);
+                    // Joins the "Длина" heading in cell (1,5) with cell (2,5) beneath it.
+                    acDb.CellRange rangeLength = acDb.CellRange.Create(table, 1, 5, 2, 5);
 
                     acDb.CellRange rangeDq = acDb.CellRange.Create(table, 1, 7, 1, 8);
 
@@ -285,7 +284,7 @@ namespace Zalterio.CAD.Samples.Styles
                     table.MergeCells(rangeR);
 
                     table.MergeCells(rangeProfile);
-                    table.MergeCells(rangeArea);
+                    table.MergeCells(rangeLength);
 
                     table.MergeCells(rangeDq);
 
