@@ -32,26 +32,31 @@ namespace Tests
         }
 
         [Fact]
-        public void CreateDimStyleAgainFailsAndAddsNothing()
+        public void CreateDimStyleAgainUpdatesTheSameStyles()
         {
             Database db = Host.NewDrawing();
             Host.Run("", "CreateDimStyle");
 
             string output = Host.Run("", "CreateDimStyle");
 
-            Assert.Contains("Тип А прямой", output);
+            Assert.DoesNotContain("Exception", output);
             Assert.Single(Host.Open<TextStyleTable>(db, db.TextStyleTableId));
-            Assert.Equal(7, Host.Open<DimStyleTable>(db, db.DimStyleTableId).Count());
+            var styles = Host.Open<DimStyleTable>(db, db.DimStyleTableId);
+            Assert.Equal(7, styles.Count());
+            Assert.Equal(styles[DimStyleName], db.Dimstyle);
             Assert.Equal(2, Host.Open<RegAppTable>(db, db.RegAppTableId).Count());
         }
 
         [Fact]
-        public void CreateMultileaderStyleMakesTheDotStyle()
+        public void CreateMultileaderStyleMakesThenUpdatesTheDotStyle()
         {
             Database db = Host.NewDrawing();
 
-            Host.Run("", "CreateMultileaderStyle");
+            // The second run finds the style and its text style there and updates them.
+            string output = Host.Run("", "CreateMultileaderStyle", "CreateMultileaderStyle");
 
+            Assert.DoesNotContain("Exception", output);
+            Assert.Single(Host.Open<TextStyleTable>(db, db.TextStyleTableId));
             var styles = Host.Open<DBDictionary>(db, db.MLeaderStyleDictionaryId);
             var style = Host.Open<MLeaderStyle>(db, styles["Точка"]);
             Assert.Equal(Host.Open<BlockTable>(db, db.BlockTableId)["_DOT"], style.ArrowSymbolId);

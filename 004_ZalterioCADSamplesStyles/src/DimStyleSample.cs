@@ -23,23 +23,27 @@ namespace Zalterio.CAD.Samples.Styles
 				return;
 			Editor ed = doc.Editor;
 			Database db = doc.Database;
-			// The text style and the dimension style are added with no check for an existing name,
-			// so running the command a second time in the same drawing makes the Add calls fail.
 			using (Transaction tr = db.TransactionManager.StartTransaction())
 			{
 				// Создаем текстовый стиль, который будем использовать
 				TextStyleTable tst = (TextStyleTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
-				TextStyleTableRecord tstr = new TextStyleTableRecord();
+				// A style that is already there is opened and updated; only a new one is added.
+				TextStyleTableRecord tstr = tst.Has("Тип А прямой") ?
+					(TextStyleTableRecord)tr.GetObject(tst["Тип А прямой"], OpenMode.ForWrite) : new TextStyleTableRecord();
 				tstr.Name = "Тип А прямой"; // Null не обрабатывается
 				// Далее определяем свойства стиля
 				// Имя файла шрифта
 				tstr.FileName = "Arial.ttf";
 				tstr.XScale = 0.75;
-				tst.Add(tstr);
-				tr.AddNewlyCreatedDBObject(tstr, true);
+				if (tstr.Database == null)
+				{
+					tst.Add(tstr);
+					tr.AddNewlyCreatedDBObject(tstr, true);
+				}
 
 				DimStyleTable dst = (DimStyleTable)tr.GetObject(db.DimStyleTableId, OpenMode.ForWrite);
-				DimStyleTableRecord record = new DimStyleTableRecord();
+				DimStyleTableRecord record = dst.Has("Основной без допусков") ?
+					(DimStyleTableRecord)tr.GetObject(dst["Основной без допусков"], OpenMode.ForWrite) : new DimStyleTableRecord();
 				record.Name = "Основной без допусков";
 
 				// Dimension lines and extension lines share one ByLayer colour and the ByBlock
@@ -186,9 +190,12 @@ namespace Zalterio.CAD.Samples.Styles
 				record.Dimalttd = (byte)0;
 				record.Dimalttz = (byte)0;
 
-				dst.Add(record);
-				tr.AddNewlyCreatedDBObject(record, true);
-				// Makes the new style current and copies its values into the database dimension
+				if (record.Database == null)
+				{
+					dst.Add(record);
+					tr.AddNewlyCreatedDBObject(record, true);
+				}
+				// Makes the style current and copies its values into the database dimension
 				// variables.
 				db.Dimstyle = record.ObjectId;
 				db.SetDimstyleData(record);

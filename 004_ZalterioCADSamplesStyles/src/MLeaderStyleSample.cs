@@ -91,15 +91,20 @@ namespace Zalterio.CAD.Samples.Styles
 
 					// Создаем текстовый стиль, который будем использовать
 					TextStyleTable tst = (TextStyleTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
-					TextStyleTableRecord tstr = new TextStyleTableRecord();
+					// A text style that is already there is opened and updated; only a new one is added.
+					TextStyleTableRecord tstr = tst.Has(@"Тип А прямой") ?
+						(TextStyleTableRecord)tr.GetObject(tst[@"Тип А прямой"], OpenMode.ForWrite) : new TextStyleTableRecord();
 					tstr.Name = @"Тип А прямой"; // Null не обрабатывается
 
 					// Далее определяем свойства стиля
 					// Имя файла шрифта
 					tstr.FileName = "Arial.ttf";
 					tstr.XScale = 0.75;
-					tst.Add(tstr);
-					tr.AddNewlyCreatedDBObject(tstr, true);
+					if (tstr.Database == null)
+					{
+						tst.Add(tstr);
+						tr.AddNewlyCreatedDBObject(tstr, true);
+					}
 
 					// Начало задания свойств содержимого многолинейного текста
 					MText mTextObj = new MText();
