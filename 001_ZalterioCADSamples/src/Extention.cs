@@ -24,6 +24,8 @@ namespace Zalterio.CAD.Samples
         {
             var rm = new ResourceManager(typeof(Commands));
             var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            if (doc == null)
+                return;
             var db = doc.Database;
             var ed = doc.Editor;
 

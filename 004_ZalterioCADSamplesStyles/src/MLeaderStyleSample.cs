@@ -59,7 +59,10 @@ namespace Zalterio.CAD.Samples.Styles
 					// indexer below can return it.
 					if (!ouch.Has(@"_DOT"))
 					{
+						// The user's arrow is put back afterwards; a single period is the default arrow.
+						string oldArr = cad.GetSystemVariable("DIMBLK") as string;
 						cad.SetSystemVariable("DIMBLK", "_DOT");
+						cad.SetSystemVariable("DIMBLK", oldArr.Length != 0 ? oldArr : ".");
 					}
 
 					ObjectId arrowId = ouch["_DOT"];
