@@ -132,12 +132,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal void SetSystemVariable(string name, object value)
         {
             GetSystemVariable(name);
+            bool arrowVariable = name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase);
             // A single period puts an arrow variable back to the default arrow, "".
-            if (name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase) && ".".Equals(value))
+            if (arrowVariable && ".".Equals(value))
                 value = "";
             Variables[name] = value;
             // An arrow name makes the arrow's block when the drawing does not have it yet.
-            if (name.StartsWith("DIMBLK", StringComparison.OrdinalIgnoreCase) && value is string arrow && arrow.Length > 0)
+            if (arrowVariable && value is string arrow && arrow.Length > 0)
             {
                 var blocks = (BlockTable)GetObject(BlockTableId);
                 if (!blocks.Has(arrow))
