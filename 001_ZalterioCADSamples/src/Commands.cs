@@ -50,15 +50,15 @@ namespace Zalterio.CAD.Samples
                         model_space.AppendEntity(core);
                         scope.AddNewlyCreatedDBObject(core, true);
 
-                        var eye = new Circle(new Point3d(-25, 25, 0), new Vector3d(0, 0, 1), 10);
-                        eye.SetDatabaseDefaults();
-                        model_space.AppendEntity(eye);
-                        scope.AddNewlyCreatedDBObject(eye, true);
+                        var leftEye = new Circle(new Point3d(-25, 25, 0), new Vector3d(0, 0, 1), 10);
+                        leftEye.SetDatabaseDefaults();
+                        model_space.AppendEntity(leftEye);
+                        scope.AddNewlyCreatedDBObject(leftEye, true);
 
-                        var mouth = new Circle(new Point3d(25, 25, 0), new Vector3d(0, 0, 1), 10);
-                        mouth.SetDatabaseDefaults();
-                        model_space.AppendEntity(mouth);
-                        scope.AddNewlyCreatedDBObject(mouth, true);
+                        var rightEye = new Circle(new Point3d(25, 25, 0), new Vector3d(0, 0, 1), 10);
+                        rightEye.SetDatabaseDefaults();
+                        model_space.AppendEntity(rightEye);
+                        scope.AddNewlyCreatedDBObject(rightEye, true);
 
                         // Radius 50 from 225 to 315 degrees sweeps the lower quarter of the face,
                         // which makes the smile.
