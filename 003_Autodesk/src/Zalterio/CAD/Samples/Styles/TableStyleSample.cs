@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Microsoft.Win32;
 using System.Reflection;
 
 using Autodesk.AutoCAD.Runtime;
@@ -39,8 +37,7 @@ namespace Zalterio.CAD.Samples.Styles
 
             using (DocumentLock dl = doc.LockDocument())
             {
-                AcadDocument acadDoc = null;
-                acadDoc = (AcadDocument)DocumentExtension.GetAcadDocument(acApp.DocumentManager.MdiActiveDocument);
+                AcadDocument acadDoc = (AcadDocument)DocumentExtension.GetAcadDocument(acApp.DocumentManager.MdiActiveDocument);
                 using (acDb.Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     // Текстовый стиль
@@ -78,7 +75,7 @@ namespace Zalterio.CAD.Samples.Styles
                         tableStyleId = tableStyles.SetAt(tableStyleName, tbStyle);
                         tr.AddNewlyCreatedDBObject(tbStyle, true);
 
-                        Autodesk.AutoCAD.Interop.Common.IAcadTableStyle tbAcadSO = (Autodesk.AutoCAD.Interop.Common.IAcadTableStyle)tbStyle.AcadObject;
+                        IAcadTableStyle tbAcadSO = (IAcadTableStyle)tbStyle.AcadObject;
                         tbAcadSO.FlowDirection = AcTableDirection.acTableTopToBottom;
                         tbStyle.Description = "Этот табличный стиль создан программно.";
 
@@ -106,14 +103,13 @@ namespace Zalterio.CAD.Samples.Styles
 
             using (DocumentLock dl = doc.LockDocument())
             {
-                AcadDocument acadDoc = null;
-                acadDoc = (AcadDocument)DocumentExtension.GetAcadDocument(acApp.DocumentManager.MdiActiveDocument);
+                AcadDocument acadDoc = (AcadDocument)DocumentExtension.GetAcadDocument(acApp.DocumentManager.MdiActiveDocument);
                 using (acDb.Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     // Словарь стилей таблиц
                     acDb.DBDictionary tableStyles = tr.GetObject(db.TableStyleDictionaryId, acDb.OpenMode.ForWrite) as acDb.DBDictionary;
 
-                    acDb.TableStyle tableSrtyle = null;
+                    acDb.TableStyle tableStyle = null;
                     acDb.ObjectId tableStyleId = acDb.ObjectId.Null;
 
                     if (tableStyles.Contains(tableStyle2Name))
@@ -132,10 +128,10 @@ namespace Zalterio.CAD.Samples.Styles
                     // At this point the base style must exist, so GetAt is expected to succeed.
                     // This includes the case where it was created just above.
                     tableStyleId = tableStyles.GetAt(tableStyleName);
-                    tableSrtyle = tr.GetObject(tableStyleId, acDb.OpenMode.ForWrite) as acDb.TableStyle;
+                    tableStyle = tr.GetObject(tableStyleId, acDb.OpenMode.ForWrite) as acDb.TableStyle;
 
-                    Autodesk.AutoCAD.Interop.Common.IAcadTableStyle tableSrtyleAcadSO
-                        = (Autodesk.AutoCAD.Interop.Common.IAcadTableStyle)tableSrtyle.AcadObject;
+                    IAcadTableStyle tableStyleAcadSO
+                        = (IAcadTableStyle)tableStyle.AcadObject;
 
                     //Создание и задание свойств таблицы
                     acDb.Table table = new acDb.Table();
@@ -154,26 +150,6 @@ namespace Zalterio.CAD.Samples.Styles
                     table.ColorIndex = 5;
 
                     //Заполнение таблицы
-                    string s1 = "Марка";
-                    string s2 = "Поз.";
-                    string s3 = "Наименование";
-
-                    string profile = "Сечение";
-
-                    string p = "t";
-
-                    string m1 = "Длина";
-
-                    string kq = "Кол.";
-
-                    string mq = "Масса, кг";
-                    string dq = "ед.";
-                    string dqi = "общ.";
-
-                    string mt = "Материал";
-
-                    string r = "Приме- чание";
-
                     // Every cell is preset to an empty string so that the fill loop below can set
                     // all 88 cells without hitting null.
                     string[,] TextArray = new string[8, 11];
@@ -187,21 +163,21 @@ namespace Zalterio.CAD.Samples.Styles
 
                     TextArray[0, 0] = tableStyle2Name;
 
-                    TextArray[1, 0] = s1;
-                    TextArray[1, 1] = s2;
-                    TextArray[1, 2] = s3;
-                    TextArray[1, 3] = profile;
-                    TextArray[1, 5] = m1;
-                    TextArray[1, 6] = kq;
-                    TextArray[1, 7] = mq;
+                    TextArray[1, 0] = "Марка";
+                    TextArray[1, 1] = "Поз.";
+                    TextArray[1, 2] = "Наименование";
+                    TextArray[1, 3] = "Сечение";
+                    TextArray[1, 5] = "Длина";
+                    TextArray[1, 6] = "Кол.";
+                    TextArray[1, 7] = "Масса, кг";
 
-                    TextArray[2, 7] = dq;
-                    TextArray[2, 8] = dqi;
+                    TextArray[2, 7] = "ед.";
+                    TextArray[2, 8] = "общ.";
 
-                    TextArray[1, 9] = mt;
-                    TextArray[1, 10] = r;
+                    TextArray[1, 9] = "Материал";
+                    TextArray[1, 10] = "Приме- чание";
 
-                    TextArray[2, 3] = p;
+                    TextArray[2, 3] = "t";
 
                     // Formatted multiline text for the area heading "A, cm²". It uses bottom
                     // alignment, a 0.7 height factor and a stacked superscript 2.
@@ -259,34 +235,34 @@ namespace Zalterio.CAD.Samples.Styles
                     // Each range is (table, top row, left column, bottom row, right column). The
                     // vertical ranges join rows 1 and 2 in one column, while "Сечение" and "Масса,
                     // кг" span two columns in row 1.
-                    acDb.CellRange rangeNumber = acDb.CellRange.Create(table, 1, 0, 2, 0);
+                    acDb.CellRange rangeMark = acDb.CellRange.Create(table, 1, 0, 2, 0);
                     acDb.CellRange rangePosition = acDb.CellRange.Create(table, 1, 1, 2, 1);
                     acDb.CellRange rangeName = acDb.CellRange.Create(table, 1, 2, 2, 2);
 
                     acDb.CellRange rangeCount = acDb.CellRange.Create(table, 1, 6, 2, 6);
 
-                    acDb.CellRange rangeM = acDb.CellRange.Create(table, 1, 9, 2, 9);
-                    acDb.CellRange rangeR = acDb.CellRange.Create(table, 1, 10, 2, 10);
+                    acDb.CellRange rangeMaterial = acDb.CellRange.Create(table, 1, 9, 2, 9);
+                    acDb.CellRange rangeNote = acDb.CellRange.Create(table, 1, 10, 2, 10);
 
                     acDb.CellRange rangeProfile = acDb.CellRange.Create(table, 1, 3, 1, 4);
                     // Joins the "Длина" heading in cell (1,5) with cell (2,5) beneath it.
                     acDb.CellRange rangeLength = acDb.CellRange.Create(table, 1, 5, 2, 5);
 
-                    acDb.CellRange rangeDq = acDb.CellRange.Create(table, 1, 7, 1, 8);
+                    acDb.CellRange rangeMass = acDb.CellRange.Create(table, 1, 7, 1, 8);
 
-                    table.MergeCells(rangeNumber);
+                    table.MergeCells(rangeMark);
                     table.MergeCells(rangePosition);
                     table.MergeCells(rangeName);
 
                     table.MergeCells(rangeCount);
 
-                    table.MergeCells(rangeM);
-                    table.MergeCells(rangeR);
+                    table.MergeCells(rangeMaterial);
+                    table.MergeCells(rangeNote);
 
                     table.MergeCells(rangeProfile);
                     table.MergeCells(rangeLength);
 
-                    table.MergeCells(rangeDq);
+                    table.MergeCells(rangeMass);
 
                     // The layout must be regenerated after the merges and size changes, before the
                     // table is copied into a template.
@@ -294,11 +270,11 @@ namespace Zalterio.CAD.Samples.Styles
 
                     // The specification style starts as a copy of the base style, so it inherits
                     // every cell style. It differs only by the attached template.
-                    acDb.TableStyle tableSrtyle2 = new acDb.TableStyle();
-                    tableSrtyle2.CopyFrom(tableSrtyle);
+                    acDb.TableStyle tableStyle2 = new acDb.TableStyle();
+                    tableStyle2.CopyFrom(tableStyle);
 
-                    acDb.ObjectId tableStyleId2 = tableStyles.SetAt(tableStyle2Name, tableSrtyle2);
-                    tr.AddNewlyCreatedDBObject(tableSrtyle2, true);
+                    acDb.ObjectId tableStyleId2 = tableStyles.SetAt(tableStyle2Name, tableStyle2);
+                    tr.AddNewlyCreatedDBObject(tableStyle2, true);
 
                     // Create the template from the table and add it to db.
                     acDb.TableTemplate tableTemplate =
@@ -311,13 +287,13 @@ namespace Zalterio.CAD.Samples.Styles
                     db.AddDBObject(tableTemplate);
                     tr.AddNewlyCreatedDBObject(tableTemplate, true);
 
-                    Autodesk.AutoCAD.Interop.Common.IAcadTableStyle tableSrtyle2AcadSO
-                        = (Autodesk.AutoCAD.Interop.Common.IAcadTableStyle)tableSrtyle2.AcadObject;
+                    IAcadTableStyle tableStyle2AcadSO
+                        = (IAcadTableStyle)tableStyle2.AcadObject;
 
 
                     // The COM style accepts the template only as a raw 64-bit object id, so the
                     // managed ObjectId is converted through OldIdPtr.
-                    tableSrtyle2AcadSO.TemplateId = tableTemplate.ObjectId.OldIdPtr.ToInt64();
+                    tableStyle2AcadSO.TemplateId = tableTemplate.ObjectId.OldIdPtr.ToInt64();
 
 
                     tr.Commit();
@@ -346,7 +322,7 @@ namespace Zalterio.CAD.Samples.Styles
 
                     // Uses the base style, not the specification style, so this table has plain
                     // rows without the template header.
-                    acDb.TableStyle tableSrtyle = tr.GetObject(tableStyles.GetAt(tableStyleName), acDb.OpenMode.ForRead) as acDb.TableStyle;
+                    acDb.TableStyle tableStyle = tr.GetObject(tableStyles.GetAt(tableStyleName), acDb.OpenMode.ForRead) as acDb.TableStyle;
 
                     // Turns on lineweight display so that the 0.5 and 0.18 grid weights set by the
                     // styles can be seen.
@@ -354,7 +330,7 @@ namespace Zalterio.CAD.Samples.Styles
 
                     acDb.Table table = new acDb.Table();
                     table.SetDatabaseDefaults();
-                    table.TableStyle = tableSrtyle.ObjectId;
+                    table.TableStyle = tableStyle.ObjectId;
                     table.SetSize(10, 5);
                     table.GenerateLayout();
                     table.Position = new acGe.Point3d(0, 0, 0);
@@ -393,11 +369,11 @@ namespace Zalterio.CAD.Samples.Styles
                     if (!tableStyles.Contains(tableStyle2Name))
                         TableStyleWithTemplate_Command();
 
-                    acDb.TableStyle tableSrtyle = tr.GetObject(tableStyles.GetAt(tableStyle2Name), acDb.OpenMode.ForRead) as acDb.TableStyle;
+                    acDb.TableStyle tableStyle = tr.GetObject(tableStyles.GetAt(tableStyle2Name), acDb.OpenMode.ForRead) as acDb.TableStyle;
 
                     // Template is the id stored through TemplateId when the specification style
                     // was created.
-                    acDb.TableTemplate tableSrtyleTemlate = tr.GetObject(tableSrtyle.Template, acDb.OpenMode.ForRead)
+                    acDb.TableTemplate tableStyleTemplate = tr.GetObject(tableStyle.Template, acDb.OpenMode.ForRead)
                         as acDb.TableTemplate;
 
                     acApp.SetSystemVariable("LWDISPLAY", 1);
@@ -405,7 +381,7 @@ namespace Zalterio.CAD.Samples.Styles
                     acDb.Table table = new acDb.Table();
                     // FillTarget sizes the new table to match the template and copies its cells,
                     // so the 8×11 header layout comes over as is.
-                    table.CopyFrom(tableSrtyleTemlate, acDb.TableCopyOptions.FillTarget);
+                    table.CopyFrom(tableStyleTemplate, acDb.TableCopyOptions.FillTarget);
                     table.GenerateLayout();
 
                     // Placed at x = 50 so that it sits beside the table from CreateTable, which
@@ -543,7 +519,7 @@ namespace Zalterio.CAD.Samples.Styles
                     tableStyle.SetMargin(acDb.CellMargins.Top, 1, CellStyleGroup);
 
                     // Merge-флаг
-                    tableStyleAcadSO.EnableMergeAll(CellStyleGroup, CellStyleGroup == "Группа" ? true : false);
+                    tableStyleAcadSO.EnableMergeAll(CellStyleGroup, CellStyleGroup == "Группа");
 
                     // Текстовый стиль
                     tableStyleAcadSO.SetTextStyleId(CellStyleGroup, textStyleId.OldIdPtr.ToInt64());
@@ -582,10 +558,10 @@ namespace Zalterio.CAD.Samples.Styles
                     tableStyleAcadSO.SetGridLineWeight2(CellStyleGroup, AcGridLineType.acHorzInside | AcGridLineType.acVertInside, ACAD_LWEIGHT.acLnWt018);
 
                     acCol.SetRGB(70, 158, 250);
-                    tableStyleAcadSO.SetGridColor2(CellStyleGroup, AcGridLineType.acHorzTop | AcGridLineType.acHorzBottom | AcGridLineType.acVertLeft | AcGridLineType.acVertRight, (AcadAcCmColor)acCol);
+                    tableStyleAcadSO.SetGridColor2(CellStyleGroup, AcGridLineType.acHorzTop | AcGridLineType.acHorzBottom | AcGridLineType.acVertLeft | AcGridLineType.acVertRight, acCol);
 
                     acCol.SetRGB(175, 39, 65);
-                    tableStyleAcadSO.SetGridColor2(CellStyleGroup, AcGridLineType.acHorzInside | AcGridLineType.acVertInside, (AcadAcCmColor)acCol);
+                    tableStyleAcadSO.SetGridColor2(CellStyleGroup, AcGridLineType.acHorzInside | AcGridLineType.acVertInside, acCol);
                 }
             }
         }
