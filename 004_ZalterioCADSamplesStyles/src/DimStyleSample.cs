@@ -73,34 +73,31 @@ namespace Zalterio.CAD.Samples.Styles
 				BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
 				// Only the oblique block is used; the dot and closed arrow lookups still set the
 				// system variable, which makes their blocks exist in the block table.
-				ObjectId uNARCH = GetArrowObjectId_dim("DIMBLK1", "_DOT");
-				ObjectId uNARCH1 = GetArrowObjectId_dim("DIMBLK2", "_CLOSED");
-				ObjectId uNPO = GetArrowObjectId_dim("DIMBLK2", "_Oblique");
+				ObjectId dotArrowId = GetArrowObjectId_dim("DIMBLK1", "_DOT");
+				ObjectId closedArrowId = GetArrowObjectId_dim("DIMBLK2", "_CLOSED");
+				ObjectId obliqueArrowId = GetArrowObjectId_dim("DIMBLK2", "_Oblique");
 
 				record.Dimsah = true;
-				record.Dimblk1 = uNPO;
-				record.Dimblk2 = uNPO;
+				record.Dimblk1 = obliqueArrowId;
+				record.Dimblk2 = obliqueArrowId;
 				record.Dimldrblk = ObjectId.Null;
 				record.Dimasz = 3.0;
-				int num = -1;
-				double dimcen = 2.0;
-				// A negative Dimcen draws centre lines instead of a centre mark; here -1 * 2.0 =
-				// -2.0, a size of 2.
-				record.Dimcen = (double)num * dimcen;
+				// A negative Dimcen draws centre lines instead of a centre mark, here of size 2.
+				record.Dimcen = -2.0;
 				RegAppTable rat = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForRead);
 				// Each XData block has to start with a registered application name, so the name is
 				// added to the RegAppTable first if it is not there yet.
-				string str = "cad_DSTYLE_DIMBREAK";
-				if (!rat.Has(str))
+				string appName = "cad_DSTYLE_DIMBREAK";
+				if (!rat.Has(appName))
 				{
 					rat.UpgradeOpen();
 					RegAppTableRecord ratr = new RegAppTableRecord();
-					ratr.Name = str;
+					ratr.Name = appName;
 					rat.Add(ratr);
 					tr.AddNewlyCreatedDBObject(ratr, true);
 				}
 				TypedValue[] typedValueArray = new TypedValue[3];
-				typedValueArray[0] = new TypedValue(1001, str);
+				typedValueArray[0] = new TypedValue(1001, appName);
 				typedValueArray[1] = new TypedValue(1070, 391);
 				typedValueArray[2] = new TypedValue(1040, 0.0);
 				ResultBuffer resultBuffer = new ResultBuffer(typedValueArray);
@@ -108,17 +105,17 @@ namespace Zalterio.CAD.Samples.Styles
 				record.Dimarcsym = 1;
 				record.Dimjogang = 0.78539816339744828;
 
-				str = "cad_DSTYLE_DIMJAG";
-				if (!rat.Has(str))
+				appName = "cad_DSTYLE_DIMJAG";
+				if (!rat.Has(appName))
 				{
 					rat.UpgradeOpen();
 					RegAppTableRecord ratr = new RegAppTableRecord();
-					ratr.Name = str;
+					ratr.Name = appName;
 					rat.Add(ratr);
 					tr.AddNewlyCreatedDBObject(ratr, true);
 				}
 				typedValueArray = new TypedValue[3];
-				typedValueArray[0] = new TypedValue(1001, str);
+				typedValueArray[0] = new TypedValue(1001, appName);
 				typedValueArray[1] = new TypedValue(1070, 388);
 				typedValueArray[2] = new TypedValue(1040, 1.4995);
 				resultBuffer = new ResultBuffer(typedValueArray);
@@ -128,67 +125,63 @@ namespace Zalterio.CAD.Samples.Styles
 
 				record.Dimtxsty = tstr.ObjectId;
 				record.Dimclrt = Color.FromColorIndex(ColorMethod.ByAci, 210);
-				record.Dimtfill = (byte)0;
+				record.Dimtfill = 0;
 				record.Dimtfillclr = Color.FromColorIndex(ColorMethod.ByAci, 256);
 				record.Dimtxt = 3.5;
 				record.Dimfrac = 2;
 
-				bool num1 = false;
-				record.Dimtad = (byte)1;
-				record.Dimjust = (byte)0;
+				record.Dimtad = 1;
+				record.Dimjust = 0;
 				record.Dimtxtdirection = true;
-				// With num1 false the gap is 1; a negative Dimgap draws a box around the dimension
-				// text.
-				record.Dimgap = (num1 ? (double)-1 : (double)1);
+				// The gap is 1; a negative Dimgap would draw a box around the dimension text.
+				record.Dimgap = 1;
 				record.Dimtih = false;
 				record.Dimtoh = false;
 				record.Dimtix = false;
-				record.Dimatfit = (byte)3;
+				record.Dimatfit = 3;
 				record.Dimsoxd = false;
 				record.Dimtmove = 1;
 				record.Annotative = AnnotativeStates.NotApplicable;
 				record.Dimscale = 1.0;
 				record.Dimupt = false;
 				record.Dimtofl = false;
-				record.Dimlunit = (byte)2;
+				record.Dimlunit = 2;
 				record.Dimtfac = 0.5;
-				record.Dimdec = (byte)0;
+				record.Dimdec = 0;
 				record.Dimfrac = 0;
-				// Character 44 is the comma, so decimals show as 3,5.
-				record.Dimdsep = (char)44;
+				// The comma as separator shows decimals as 3,5.
+				record.Dimdsep = ',';
 				record.Dimrnd = 0;
 				record.Dimpost = "<>";
 				record.Dimlfac = 1;
 
-				bool dimlfac = false;
-				// With dimlfac false the absolute value is kept; a negative factor would apply
-				// only inside paper space.
-				record.Dimlfac = (dimlfac ? -1.0 * System.Math.Abs(record.Dimlfac) : System.Math.Abs(record.Dimlfac));
+				// The absolute value is kept; a negative factor would apply only inside paper space.
+				record.Dimlfac = System.Math.Abs(record.Dimlfac);
 				record.Dimzin = 8;
-				record.Dimaunit = (byte)1;
-				record.Dimadec = (byte)4;
+				record.Dimaunit = 1;
+				record.Dimadec = 4;
 				record.Dimazin = 2;
 
 				record.Dimalt = false;
-				record.Dimaltu = (byte)2;
-				record.Dimaltd = (byte)0;
+				record.Dimaltu = 2;
+				record.Dimaltd = 0;
 				record.Dimaltf = 25.4;
 				record.Dimaltrnd = 0;
 				record.Dimapost = "<>";
-				record.Dimaltz = (byte)0;
+				record.Dimaltz = 0;
 				// Removes a trailing "\X" so the suffix does not push text to a second line; with
 				// "<>" nothing changes.
 				record.Dimpost = (!record.Dimpost.EndsWith("\\X") ? record.Dimpost : record.Dimpost.Substring(0, record.Dimpost.Length - "\\X".Length));
 				record.Dimtol = false;
 				record.Dimlim = false;
-				record.Dimtdec = (byte)0;
+				record.Dimtdec = 0;
 				record.Dimtp = 1;
 				record.Dimtm = 0;
 				record.Dimtfac = 0.5;
-				record.Dimtolj = (byte)1;
+				record.Dimtolj = 1;
 				record.Dimtzin = 8;
-				record.Dimalttd = (byte)0;
-				record.Dimalttz = (byte)0;
+				record.Dimalttd = 0;
+				record.Dimalttz = 0;
 
 				if (record.Database == null)
 				{
@@ -205,19 +198,19 @@ namespace Zalterio.CAD.Samples.Styles
 				foreach (string suff in new string[] { "$0", "$2", "$3", "$4", "$6", "$7" })
 				{
 					// Добавляем в таблицу размерных стилей все нам необходимые
-					string newRayName = (record.Name + suff);
+					string childName = (record.Name + suff);
 					DimStyleTableRecord dsr;
 					// Проверяем наличие в текущей таблице
-					if (dst.Has(newRayName))
+					if (dst.Has(childName))
 					{
-						dsr = (DimStyleTableRecord)tr.GetObject(dst[newRayName], OpenMode.ForWrite);
+						dsr = (DimStyleTableRecord)tr.GetObject(dst[childName], OpenMode.ForWrite);
 					}
 					else
 					{
 						// A clone of the record is not yet in a database, so it has to be added to
 						// the table and to the transaction.
 						dsr = (DimStyleTableRecord)record.Clone();
-						dsr.Name = newRayName;
+						dsr.Name = childName;
 						dst.Add(dsr);
 						tr.AddNewlyCreatedDBObject(dsr, true);
 					}

@@ -53,11 +53,10 @@ namespace Zalterio.CAD.Samples.Styles
 					adskMLeaderStyle.LeaderLineWeight = LineWeight.LineWeight025;
 
 					// Если нет стрелки-точки, то создаем
-					BlockTable ouch;
-					ouch = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+					BlockTable bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
 					// Setting DIMBLK to "_DOT" creates the dot block when it is not there, so the
 					// indexer below can return it.
-					if (!ouch.Has(@"_DOT"))
+					if (!bt.Has(@"_DOT"))
 					{
 						// The user's arrow is put back afterwards; a single period is the default arrow.
 						string oldArr = cad.GetSystemVariable("DIMBLK") as string;
@@ -65,7 +64,7 @@ namespace Zalterio.CAD.Samples.Styles
 						cad.SetSystemVariable("DIMBLK", oldArr.Length != 0 ? oldArr : ".");
 					}
 
-					ObjectId arrowId = ouch["_DOT"];
+					ObjectId arrowId = bt["_DOT"];
 					// задаем параметры стрелки выноски
 					// точка для указателя выноски
 					adskMLeaderStyle.ArrowSymbolId = arrowId;
